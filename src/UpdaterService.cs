@@ -11,7 +11,7 @@ namespace DoctorHubUpdater
     public class UpdaterService
     {
         private readonly string rutaBase = AppDomain.CurrentDomain.BaseDirectory;
-        private readonly string urlZip = "https://updates.example/descargas/actualizacion.zip";
+        private readonly string urlZip = Environment.GetEnvironmentVariable("DOCTORHUB_URL_ZIP") ?? "https://updates.example/descargas/actualizacion.zip";
         private readonly string zipPath;
         private readonly string targetPath;
 
