@@ -38,8 +38,11 @@ namespace DoctorHubUpdater
                 // 2. Esperar cierre de DoctorHub.exe
                 lblEstado.Text = "Esperando cierre de DoctorHub...";
 
-                // Esperamos 3 segundos para permitir cierre voluntario del programa principal
+                // Esperamos 3 segundos para permitir cierre voluntario del programa principal,
+                // y después hasta que se haya cerrado
                 await Task.Delay(3000);
+                while (Process.GetProcessesByName("DoctorHub").Length > 0)
+                    await Task.Delay(500);
 
                 // 3. Extraer a carpeta temporal
                 string extractPath = Path.Combine(Path.GetTempPath(), "DoctorHubUpdate");

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
 using System.Net;
@@ -52,10 +53,15 @@ namespace DoctorHubUpdater.Tests
 
                 WindowsFormsSynchronizationContext.AutoInstall = false;
                 var lblEstado = new Label();
+                // DoctorHub sigue abierto más de 3 segundos
+                string doctorHub = Path.Combine(Path.GetTempPath(), "DoctorHub");
+                File.Copy("/bin/sleep", doctorHub, true);
+                var abierto = Process.Start(doctorHub, "6");
                 bool ok = await new UpdaterService().AplicarActualizacionAsync(lblEstado);
                 await servir;
 
                 Assert.True(ok);
+                Assert.True(abierto.HasExited);
                 Assert.Equal("archivo nuevo", File.ReadAllText(Path.Combine(rutaBase, "nuevo.txt")));
                 Assert.Equal("base local", File.ReadAllText(Path.Combine(rutaBase, "doctorhub.db")));
                 Assert.Equal("Iniciando DoctorHub...", lblEstado.Text);
